@@ -209,7 +209,7 @@ namespace Northwind.Data
                 return null;
 
             NorthwindContext context = ContextFactory.CreateDataContext();
-            context.Customers.Add(cust);
+            context.Customers.InsertOnSubmit(cust);
             context.SubmitChanges();
 
             // The key is read after SubmitChanges, so it is the value stored with the inserted

@@ -1,0 +1,18 @@
+namespace Northwind.Data.DTO
+{
+    /// <summary>
+    /// A row of the Customers table, mapped by northwindMapping.xml.
+    /// </summary>
+    public class Customer
+    {
+        public string CustomerID { get; set; }
+        public string CompanyName { get; set; }
+        public string ContactName { get; set; }
+        public string ContactTitle { get; set; }
+        public string City { get; set; }
+        public string PostalCode { get; set; }
+        public string Country { get; set; }
+        public string Phone { get; set; }
+        public string Fax { get; set; }
+    }
+}
