@@ -1,0 +1,9 @@
+using Northwind.Model;
+
+namespace Northwind.BLL
+{
+    public class EmployeesBLL : BaseBLL<Employees>
+    {
+        public EmployeesBLL() : base("EmployeeID") { }
+    }
+}
