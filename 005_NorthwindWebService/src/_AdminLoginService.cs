@@ -119,6 +119,7 @@ namespace Northwind.Web.Service
 
             //清理登陆状态
             HttpContext.Current.Session.Abandon();
+            FormsAuthentication.SignOut();
             HttpContext.Current.Response.Write("y");
         }
 
@@ -206,6 +207,7 @@ namespace Northwind.Web.Service
             LoginAdminStruct loginStruct = new LoginAdminStruct();
             loginStruct.SessionID = HttpContext.Current.Session.SessionID;
             loginStruct.UserName = model.Name;
+            loginStruct.RightGroupID = model.RightGroupID;
 
             HttpContext.Current.Session["LoginAdminStruct"] = loginStruct;
 
