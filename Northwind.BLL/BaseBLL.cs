@@ -134,8 +134,9 @@ namespace Northwind.BLL
                     values.Add(identity ? (object)Convert.ToInt32(id.Trim()) : id.Trim());
                 }
                 string names = string.Join(", ", values.Where((v, i) => i % 2 == 0));
-                return Execute(connection => Command(connection, "DELETE FROM " + Table + " WHERE [" + key.Name + "] IN (" + names + ")",
-                    values.ToArray()).ExecuteNonQuery() >= 0);
+                Execute(connection => Command(connection, "DELETE FROM " + Table + " WHERE [" + key.Name + "] IN (" + names + ")",
+                    values.ToArray()).ExecuteNonQuery());
+                return true;
             }, false);
         }
 
