@@ -145,7 +145,7 @@ namespace Northwind.BLL
             PropertyInfo[] columns = Columns.Where(c => !(identity && c == key)).ToArray();
             SqlCommand command = Command(connection, "INSERT INTO " + Table + " (" + string.Join(", ", columns.Select(c => "[" + c.Name + "]"))
                 + ") VALUES (" + string.Join(", ", columns.Select(c => "@" + c.Name)) + ")" + (identity ? "; SELECT SCOPE_IDENTITY()" : ""),
-                columns.SelectMany(c => new[] { "@" + c.Name, c.GetValue(model, null) }).ToArray());
+                Values(model, columns).ToArray());
             command.Transaction = transaction;
             object newKey = command.ExecuteScalar();
             if (identity)
@@ -157,11 +157,17 @@ namespace Northwind.BLL
         {
             SqlCommand command = Command(connection, "UPDATE " + Table + " SET " + string.Join(", ", columns.Select(c => "[" + c.Name + "] = @" + c.Name))
                 + " WHERE [" + key.Name + "] = @key",
-                columns.SelectMany(c => new[] { "@" + c.Name, c.GetValue(model, null) }).Concat(new[] { "@key", key.GetValue(model, null) }).ToArray());
+                Values(model, columns).Concat(new[] { "@key", key.GetValue(model, null) }).ToArray());
             command.Transaction = transaction;
             if (command.ExecuteNonQuery() == 0)
                 throw new InvalidOperationException("No row of " + Table + " has the key " + key.GetValue(model, null));
             return true;
+        }
+
+        /// <summary>The columns' parameters as name, value pairs.</summary>
+        private static IEnumerable<object> Values(T model, PropertyInfo[] columns)
+        {
+            return columns.SelectMany(c => new[] { "@" + c.Name, c.GetValue(model, null) });
         }
 
         /// <summary>
