@@ -130,7 +130,7 @@ namespace Northwind.Data
                 return;
 
             NorthwindContext context = ContextFactory.CreateDataContext();
-            Customer currentCust = context.Customers.Single(cu => cu.CustomerID == custData.CustomerID);
+            Customer currentCust = context.Customers.SingleOrDefault(cu => cu.CustomerID == custData.CustomerID);
 
             if (currentCust != null)
             {
@@ -161,6 +161,7 @@ namespace Northwind.Data
                     // members that were not edited.
                     occ.Resolve(RefreshMode.KeepChanges);
                 }
+                context.SubmitChanges();
             }
         }
 

@@ -88,8 +88,9 @@ namespace Northwind.Web.Service
                 OutputError("验证码输入错误");
                 return;
             }
+            HttpContext.Current.Session["CheckCode"] = null;
             
-            password = password.Length != 32 ? SafeConfig.GetMD5(password) : password;
+            password = SafeConfig.GetMD5(password);
 
             AdminBLL bll = new AdminBLL();
 

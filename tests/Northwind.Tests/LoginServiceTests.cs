@@ -37,6 +37,8 @@ namespace Northwind.Tests
             string code = browser.CheckCode();
             Assert.Equal("验证码输入错误", (string)JObject.Parse(browser.Login("admin", "admin", code == "1234" ? "4321" : "1234"))["error"]);
             Assert.StartsWith("登录失败", (string)JObject.Parse(browser.Login("admin", "wrong", code))["error"]);
+            Assert.Equal("验证码输入错误", (string)JObject.Parse(browser.Login("admin", "admin", code))["error"]);
+            Assert.StartsWith("登录失败", (string)JObject.Parse(browser.Login("admin", SafeConfig.GetMD5("admin"), browser.CheckCode()))["error"]);
             Assert.Null(browser.Session("LoginAdminStruct"));
             Assert.False((bool)Admin(browser, "GetOnLineUser")["LoginState"]);
         }
