@@ -20,12 +20,12 @@ wait_for() {
     exit 1
 }
 
-mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 run/northwind.db 004_NorthwindData/northwind.sql > run/sqlserver.log 2>&1 &
+mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 run/northwind.db Northwind.Data/northwind.sql > run/sqlserver.log 2>&1 &
 echo $! > run/sqlserver.pid
 wait_for 14330
 echo "SQL Server stand-in on 127.0.0.1:14330 (run/northwind.db)"
 
-fastcgi-mono-server4 /applications=/:"$root/005_NorthwindWebService" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
+fastcgi-mono-server4 /applications=/:"$root/Northwind.Web.Service" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
 echo $! > run/fastcgi.pid
 wait_for 9000
 

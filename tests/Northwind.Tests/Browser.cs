@@ -19,7 +19,7 @@ namespace Northwind.Tests
     /// </summary>
     public class Browser
     {
-        public static readonly string WebRoot = Path.Combine(StandInFixture.Root, "005_NorthwindWebService");
+        public static readonly string WebRoot = Path.Combine(StandInFixture.Root, "Northwind.Web.Service");
         HttpSessionStateContainer session;
         string ticket;
         public HttpContext Context;

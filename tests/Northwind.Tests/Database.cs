@@ -17,7 +17,7 @@ namespace Northwind.Tests
         public StandInFixture()
         {
             string db = Path.Combine(Path.GetTempPath(), "northwind-tests-" + Guid.NewGuid().ToString("N") + ".db");
-            string[] args = { "14331", db, Path.Combine(Root, "004_NorthwindData", "northwind.sql") };
+            string[] args = { "14331", db, Path.Combine(Root, "Northwind.Data", "northwind.sql") };
             new Thread(() => SqlServerStandIn.Program.Main(args)) { IsBackground = true }.Start();
             for (int i = 0; i < 200; i++)
             {
