@@ -44,8 +44,8 @@ namespace Northwind.Web.Service
         public void SearchCustomerss()
         {
             string searchKey =DataValidator.GetSafeSqueryString(HttpContext.Current.Request["key"]);
-            int pageSize = DataValidator.IsNumber(HttpContext.Current.Request["pageIndex"]) ? Convert.ToInt32(HttpContext.Current.Request["pageIndex"]) : 0;
-            int pageIndex = DataValidator.IsNumber(HttpContext.Current.Request["pageSize"]) ? Convert.ToInt32(HttpContext.Current.Request["pageSize"]) : 10;
+            int pageIndex = DataValidator.IsNumber(HttpContext.Current.Request["pageIndex"]) ? Convert.ToInt32(HttpContext.Current.Request["pageIndex"]) : 0;
+            int pageSize = DataValidator.IsNumber(HttpContext.Current.Request["pageSize"]) ? Convert.ToInt32(HttpContext.Current.Request["pageSize"]) : 10;
             int totalCount = DataValidator.IsNumber(HttpContext.Current.Request["total"]) ? Convert.ToInt32(HttpContext.Current.Request["total"]) : 0;
             string sortField = HttpContext.Current.Request["sortField"];
             string sortOrder = HttpContext.Current.Request["sortOrder"];
@@ -63,7 +63,7 @@ namespace Northwind.Web.Service
                 if (!string.IsNullOrEmpty(searchKey))
                     strSql = strSql + " And me.CustomerID like '%" + searchKey.Replace("'", "''") + "%'";
             }
-            hashTable = bll.GetPages(pageIndex,pageSize, strSql, isAsc,sortField, totalCount,false);
+            hashTable = bll.GetPages(pageSize,pageIndex, strSql, isAsc,sortField, totalCount,false);
             string ret = JSON.Encode(hashTable);
             HttpContext.Current.Response.Write(ret); 
         }
