@@ -20,8 +20,7 @@ namespace Northwind.Web.Service
     {
         public void GetEmployees()
         {
-            string id="";
-            id = HttpContext.Current.Request["id"]; 
+            string id = HttpContext.Current.Request["id"];
             if (DataValidator.IsNumber(id ))
             {
 	            string ret = "";

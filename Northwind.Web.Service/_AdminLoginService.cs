@@ -113,8 +113,6 @@ namespace Northwind.Web.Service
             //清理Session
             if (HttpContext.Current.Session["LoginAdminStruct"] != null)
             {
-                LoginAdminStruct loginAdmin = (LoginAdminStruct)HttpContext.Current.Session["LoginAdminStruct"];
-
 		        HttpContext.Current.Session["LoginAdminStruct"] = null;
             }
 
@@ -263,25 +261,21 @@ namespace Northwind.Web.Service
 
                 //menu tollbar
                 sb.AppendFormat("MenuItems:[");
-                bool isFirstItem = false;
+                bool itemWritten = false;
                 for (int i = 0; i < menuItems.Count; i++)
                 {
                     if (loginAdmin.RightGroupID != 0)
                     {
                         if (menuItems[i].enable)
                         {
-                            if (isFirstItem)
+                            if (itemWritten)
                             {
                                 sb.Append(",");
                             }
                             sb.Append("{");
                             sb.AppendFormat("id: \"{0}\",iconCls: \"{1}\", text: \"{2}\" ,  url:\"{3}\"", menuItems[i].id, menuItems[i].icon, menuItems[i].name, menuItems[i].target);
                             sb.Append("}");
-                            isFirstItem = true;
-                        }
-                        else
-                        {
-                            if (!isFirstItem) isFirstItem = false;
+                            itemWritten = true;
                         }
                     }
                 }
@@ -318,8 +312,6 @@ namespace Northwind.Web.Service
         {
 	        if (HttpContext.Current.Session["LoginAdminStruct"] != null )
 	        {
-                LoginAdminStruct loginAdmin = (LoginAdminStruct)HttpContext.Current.Session["LoginAdminStruct"];
-
 		        string strStyleDir = HttpContext.Current.Server.MapPath("/");
                 string strConfigPath = strStyleDir + @"Admin\CommonData\";
 
